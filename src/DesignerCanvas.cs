@@ -23,6 +23,7 @@ using RoboforkApp.DataModel;
 using System.Data;
 using RoboforkApp.Entities;
 using RoboforkApp.Services;
+using RboforkApp.Class;
 
 namespace RoboforkApp
 {
