@@ -3445,9 +3445,9 @@ namespace RoboforkApp
         {
             string NameNode = "";
             GetIndexProject();
-            GetIndexVehicle();
             if (ProjectModel.ProjectModelList.Count > 0)
             {
+                GetIndexVehicle();
                 #region Clean data
                 for (int i = 0; i < ucNode_Lst.Count; i++)
                 {

@@ -312,7 +312,7 @@ namespace RoboforkApp
         /// <summary>
         /// Simulates the vehicle schedule with the canvas's schedule-node list and the project
         /// model at ProjectIndex. ProjectIndex must therefore be a valid position in
-        /// ProjectModelList; AddNewProjectItem advances it.
+        /// ProjectModelList; AddNewProjectItem sets it to the new project.
         /// </summary>
         private void DoBeginTask()
         {            
@@ -757,12 +757,11 @@ namespace RoboforkApp
 
             ProjectTreeView.Items.Add(tr7);
 
-            // Points the canvas at the new project and advances ProjectIndex before the canvas
-            // adds its own project entry. DoBeginTask later uses ProjectIndex to index
-            // ProjectModelList.
+            // Points the canvas at the new project, adds its project entry and sets ProjectIndex
+            // to that entry, which DoBeginTask later uses to index ProjectModelList.
             MyDesignerCanvas.ProjectItem = tr1.Name;
-            MyDesignerCanvas.ProjectIndex += 1;
             MyDesignerCanvas.AddNewProjectItem();
+            MyDesignerCanvas.GetIndexProject();
 
         }
     }

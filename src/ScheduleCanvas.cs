@@ -111,6 +111,8 @@ namespace RoboforkApp
             simulation.storyBoard = CreatPathAnimation(_startPoint, _endPoint, _speed);
 
             this.Children.Add(simulation);
+            // Begun in the control's name scope, where the target "fl" is found.
+            simulation.storyBoard.Begin(simulation);
         }
 
         /// <summary>
