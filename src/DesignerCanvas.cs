@@ -308,8 +308,9 @@ namespace RoboforkApp
 
 
         /// <summary>
-        /// Route drawing runs only while isStartDrawRoute is set and isGoalDrawRoute is not;
-        /// reaching the goal sets the second flag, and ClearRoute resets both.
+        /// Route drawing runs only while isStartDrawRoute is set and isGoalDrawRoute is not; a
+        /// click on the start button sets the first flag, reaching the goal sets the second, and
+        /// ClearRoute resets both.
         /// </summary>
         public static bool isStartDrawRoute = false;
         public static bool isGoalDrawRoute = false;
@@ -451,6 +452,10 @@ namespace RoboforkApp
         /// </summary>
         public void DeselectAll()
         {
+            foreach (DesignerItem item in SelectedItems)
+            {
+                item.IsSelected = false;
+            }
         }
 
 
@@ -1023,7 +1028,21 @@ namespace RoboforkApp
                 }
                 #endregion
             }
-
+            #region StartRoute
+            // In route mode a left click on the start button begins the route at the button's
+            // centre. It is taken here because the button's thumb handles the click itself; moves
+            // then stretch this first segment and OnMouseDown adds the corners.
+            else if (Operation == OperationState.DrawRoute && isStartDrawRoute == false && IsMouseLeftClick(e)
+                && IsStartEndRoute(_startPoint, e.MouseDevice.GetPosition(this)))
+            {
+                isStartDrawRoute = true;
+                StartDrawPoint = new Point(Canvas.GetLeft(_startPoint) + RADIUS_NODE, Canvas.GetTop(_startPoint) + RADIUS_NODE);
+                LastPoint = StartDrawPoint;
+                DrawLine(StartDrawPoint, StartDrawPoint, gGrpLine);
+                currentLine = gGrpLine.Children.Count - 1;
+                mouseState = MouseState.Draw;
+            }
+            #endregion
         }
         #endregion
 
@@ -1421,6 +1440,8 @@ namespace RoboforkApp
             double r0 = RADIUS_CURVER_LINE;
 
             gGrpBlueNode.Children.Clear();
+            Children.Remove(pBlueNode);
+            Children.Add(pBlueNode);
             if (gGrpLine.Children.Count == 1)
                 r0 = r2;
 
@@ -1553,6 +1574,8 @@ namespace RoboforkApp
             EllipseGeometry eg;
             Point Node;
             bool FlagNode = false;
+            Children.Remove(pBlueNode);
+            Children.Add(pBlueNode);
 
             #region RightClick
             // A right click deletes the first node whose 25-pixel square holds the point, after
@@ -1862,9 +1885,8 @@ namespace RoboforkApp
 
 
         /// <summary>
-        /// Rebuilds NodeInfo_List from scratch with empty modes. When blue nodes exist, gGrpNewLine
-        /// and gGrpLine must each hold at least one segment, because the start is read from the
-        /// polyline and the end from the route.
+        /// Rebuilds NodeInfo_List from scratch with empty modes. When blue nodes exist, gGrpLine
+        /// must hold at least one segment, because the start and the end are read from the route.
         /// </summary>
         public void InitNodeInfo_List()
         {
@@ -1874,7 +1896,7 @@ namespace RoboforkApp
 
             if (gGrpBlueNode.Children.Count > 0)
             {
-                LineGeometry lsStart = (LineGeometry)gGrpNewLine.Children[0];
+                LineGeometry lsStart = (LineGeometry)gGrpLine.Children[0];
                 start = (lsStart.StartPoint);
                 NodeInfo nDataStart;
                 nDataStart.X = start.X;
@@ -1902,8 +1924,8 @@ namespace RoboforkApp
                 LineGeometry lsEnd = (LineGeometry)gGrpLine.Children[gGrpLine.Children.Count - 1];
                 end = (lsEnd.EndPoint);
                 NodeInfo nDataEnd;
-                nDataEnd.X = start.X;
-                nDataEnd.Y = start.Y;
+                nDataEnd.X = end.X;
+                nDataEnd.Y = end.Y;
                 nDataEnd.Mode1 = "";
                 nDataEnd.Mode2 = "";
                 nDataEnd.Mode3 = "";

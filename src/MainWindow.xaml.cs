@@ -15,6 +15,7 @@ namespace RoboforkApp
         public MainWindow()
         {
             InitializeComponent();
+            MyDesignerCanvas.InitDrawRoute();
             SetDefaultForWindow();
             SetLanguageDictionary();
         }
@@ -192,6 +193,7 @@ namespace RoboforkApp
             if (messageBoxResult == MessageBoxResult.OK)
             {
                 MyDesignerCanvas.ClearRoute();
+                MyDesignerCanvas.InitDrawRoute();
             }
         }
 
