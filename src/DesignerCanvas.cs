@@ -1064,13 +1064,15 @@ namespace RoboforkApp
 
         /// <summary>
         /// Ends route drawing: leaves DrawRoute, fits the last segment onto the goal centre,
-        /// removes the coordinate readout, and re-adds the goal button so it draws above the route.
+        /// removes the coordinate readout, so that the next route makes a new one, and re-adds the
+        /// goal button so it draws above the route.
         /// </summary>
         private void ProcessEndRoute()
         {
             Operation = OperationState.None;
             AutoEditLine();
             Children.Remove(_displayAxiPosition);
+            _displayAxiPosition = null;
             Children.Remove(_goalPoint);
             Children.Add(_goalPoint);
         }
