@@ -2376,8 +2376,8 @@ namespace RoboforkApp
         /// <summary>
         /// Deletes waypoint i from the index-aligned lists and renumbers the rest. For the last
         /// node only its incoming polyline segment goes; otherwise the whole polyline is rebuilt
-        /// from the remaining nodes. gGrpBlueNode, ucNode_Lst and Lst_Node_tmp must all hold index
-        /// i.
+        /// from the remaining nodes. gGrpBlueNode, ucNode_Lst, Lst_Node_tmp and NameNode_List must
+        /// all hold index i.
         /// </summary>
         public void DeleteNode(int i)
         {
@@ -2436,9 +2436,10 @@ namespace RoboforkApp
                 }
             }
 
-            // Lst_Node_tmp loses the same index, the grid refreshes, and stt drops so the next
-            // appended node gets the next free number.
+            // Lst_Node_tmp and NameNode_List lose the same index, the grid refreshes, and stt
+            // drops so the next appended node gets the next free number.
             Lst_Node_tmp.RemoveAt(i);
+            NameNode_List.RemoveAt(i);
             NewDspRouteInfo();
             stt--;
         }
@@ -2842,7 +2843,7 @@ namespace RoboforkApp
                             tmp222.X = FreeNode.X;
                             tmp222.Y = FreeNode.Y;
                             tmp222.nameNode = NameNode;
-                            NameNode_List.Add(tmp222);
+                            NameNode_List.Insert(i + 1, tmp222);
                             #endregion
 
                             //change index ucNode

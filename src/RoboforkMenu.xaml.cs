@@ -72,7 +72,9 @@ namespace RoboforkApp
             // same grid.
             MyDesignerCanvas.scheduleCanvas = this.MyScheduleCanvas;
 
-          
+            // Gives the XAML project, ProjectAAA (the canvas's default ProjectItem), its entry in
+            // the model, as AddNewProjectItem does for every added project.
+            MyDesignerCanvas.AddNewProjectItem();
 
         }
         /// <summary>

@@ -57,14 +57,14 @@ namespace RoboforkApp
         #endregion
 
         /// <summary>
-        /// Builds the first leg from _index to _index + 1 and starts it. lstNode needs at least two
-        /// entries, and pointMapList needs at least as many points as the nodes used, or the
-        /// indexing throws.
+        /// Builds the first leg from _index to _index + 1 and starts it. It does nothing with fewer
+        /// than two nodes or without the vehicle in the project; pointMapList needs at least as
+        /// many points as the nodes used, or the indexing throws.
         /// </summary>
         public void CreateSimulation(List<ucNode> lstNode, ProjectModelList vehicleModel, int vehicleIndex)
         {
             // check coordinate
-            if(this.Children.Count < 2)
+            if (lstNode.Count < 2 || vehicleIndex >= vehicleModel.VehicleModelList.Count)
             {
                 return;; 
             }

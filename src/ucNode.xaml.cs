@@ -1,10 +1,10 @@
 /*
  * A draggable route node on the designer canvas. Dragging its Thumb moves the control within a
  * 1000-unit area and, when a Robofork15Demo record is attached, shifts the record's stored
- * position by the same amounts. When data came from the database, the end of a drag writes the
+ * position by the same amounts. When the node has its record, the end of a drag writes the
  * record back to the table. A double-click either opens UpdateNodeView filled with the record's
- * angle, speed and lift height, or sets DesignerCanvas.EditNodeFlag; the static DesignerCanvas
- * flags decide which path runs.
+ * angle, speed and lift height, or sets DesignerCanvas.EditNodeFlag; whether the node has its
+ * record decides which path runs.
  */
 using System;
 using System.Windows;
@@ -147,7 +147,7 @@ namespace RoboforkApp
                 }
 
                 // Update tracking spot
-                if (!DesignerCanvas.LoadDBFlag)
+                if (_dataNode == null)
                 {
                     // Raised only for nodes that were not loaded from the database, so the canvas
                     // can react to the move.
@@ -169,7 +169,7 @@ namespace RoboforkApp
         {
             // After a drag, the label shows the node name again instead of a coordinate.
             coordString = NameNode;
-            if (DesignerCanvas.LoadDBFlag)
+            if (_dataNode != null)
             {
                 // Writes the record with the position changes made during the drag; each drag
                 // creates a new service, which builds its own DynamoService.
@@ -180,8 +180,8 @@ namespace RoboforkApp
         #endregion
 
         /// <summary>
-        /// Only nodes with dragging enabled respond. With database data, the record is edited in a
-        /// modal dialog; otherwise the edit is signaled to the canvas through a flag.
+        /// Only nodes with dragging enabled respond. A node with its record has it edited in a modal
+        /// dialog; otherwise the edit is signaled to the canvas through a flag.
         /// </summary>
         private void tmbThumb_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
@@ -192,7 +192,7 @@ namespace RoboforkApp
             }
 
             // Load database
-            if (DesignerCanvas.LoadDBFlag)
+            if (_dataNode != null)
             {
                 // ShowDialog blocks until the dialog closes; the dialog receives _dataNode itself
                 // along with the current values as text.
