@@ -192,8 +192,8 @@ namespace RoboforkApp
         /// </summary>
         private List<Node_tmp> Lst_Node_tmp = new List<Node_tmp>();
         /// <summary>
-        /// Number labels created by SetFreeNodes and NewSetFreeNodes; the deletion code assumes
-        /// label i belongs to blue node i.
+        /// Number labels created by SetFreeNodes and NewSetFreeNodes, each at a fixed offset from
+        /// its node's centre; nodes from SetAutoNodes have none.
         /// </summary>
         private List<TextBlock> NodeNo = new List<TextBlock>();
         /// <summary>
@@ -562,6 +562,27 @@ namespace RoboforkApp
             else if (Operation == OperationState.EditNode)
             {
                 Point FreeNode = e.MouseDevice.GetPosition(this);
+
+                // A click on a blue node opens its editor; on Save the window's modes are stored
+                // on the node's NodeInfo_List entry and the grid is refreshed, while No changes
+                // nothing.
+                for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
+                {
+                    Point Node = ((EllipseGeometry)gGrpBlueNode.Children[i]).Center;
+                    if (CheckIsNode(FreeNode, Node, RADIUS_NODE))
+                    {
+                        EditNodeWindow enw = new EditNodeWindow();
+                        enw.LAT = Node.X.ToString();
+                        enw.LOC = Node.Y.ToString();
+                        enw.ShowDialog();
+                        if (enw._ExitFlg == false)
+                        {
+                            SaveChanged(Node.X, Node.Y, enw._txtMode1, enw._txtMode2, enw._txtMode3);
+                            DspRouteInfo();
+                        }
+                        break;
+                    }
+                }
             }
             #endregion
 
@@ -1041,6 +1062,15 @@ namespace RoboforkApp
                 DrawLine(StartDrawPoint, StartDrawPoint, gGrpLine);
                 currentLine = gGrpLine.Children.Count - 1;
                 mouseState = MouseState.Draw;
+            }
+            // While the route is drawn, a click on the goal button goes to the route drawing in
+            // OnMouseDown, which ends the route there; it is marked handled so that the button's
+            // thumb does not take it.
+            else if (Operation == OperationState.DrawRoute && isStartDrawRoute == true
+                && IsStartEndRoute(_goalPoint, e.MouseDevice.GetPosition(this)))
+            {
+                OnMouseDown(e);
+                e.Handled = true;
             }
             #endregion
         }
@@ -1581,8 +1611,8 @@ namespace RoboforkApp
 
             #region RightClick
             // A right click deletes the first node whose 25-pixel square holds the point, after
-            // confirmation; the geometry and its number label are removed at the same index, and
-            // the method returns whether or not the user confirmed.
+            // confirmation, together with its number label, and the method returns whether or not
+            // the user confirmed.
             if (RightClick)
             {
                 if (gGrpBlueNode.Children.Count > 0)
@@ -1615,7 +1645,15 @@ namespace RoboforkApp
                             {
                                 gGrpBlueNode.Children.RemoveAt(i);
 
-                                Children.Remove(NodeNo[i]);
+                                // The node's number label, if it has one, sits 12.5 pixels left of
+                                // its centre and 37.5 above it; stt drops with it.
+                                TextBlock txt = NodeNo.FirstOrDefault(t => Canvas.GetLeft(t) == Node.X - 12.5 && Canvas.GetTop(t) == Node.Y - 37.5);
+                                if (txt != null)
+                                {
+                                    Children.Remove(txt);
+                                    NodeNo.Remove(txt);
+                                    stt--;
+                                }
                             }
                             return;
                         }
@@ -1998,14 +2036,21 @@ namespace RoboforkApp
         }
 
         /// <summary>
-        /// Lists NodeInfo_List in the main window's route grid: column 0 shows S, the index or G,
-        /// and column 1 shows the coordinates, followed by one row per mode item. The main window
-        /// must be a RoboforkMenu, or the as-cast yields null and the call throws.
+        /// The route info grid of the window that holds this canvas, RoboforkMenu or MainWindow.
+        /// </summary>
+        private Grid grdRouteInfo
+        {
+            get { return (Grid)Window.GetWindow(this).FindName("grdRouteInfo"); }
+        }
+
+        /// <summary>
+        /// Lists NodeInfo_List in the window's route grid: column 0 shows S, the index or G, and
+        /// column 1 shows the coordinates, followed by one row per mode item.
         /// </summary>
         public void DspRouteInfo()
         {
             //Grid designer
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.Children.Clear();
+            grdRouteInfo.Children.Clear();
             if (NodeInfo_List.Count == 0)
                 return;
 
@@ -2175,7 +2220,7 @@ namespace RoboforkApp
         public void AddLabeltoGrid(int RowIdx, int ColIdx, string Content)
         {
             RowDefinition r = new RowDefinition();
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.RowDefinitions.Add(r);
+            grdRouteInfo.RowDefinitions.Add(r);
 
             Label lbl = new Label();
             lbl.Content = Content;
@@ -2187,7 +2232,7 @@ namespace RoboforkApp
 
             Grid.SetRow(lbl, RowIdx);
             Grid.SetColumn(lbl, ColIdx);
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.Children.Add(lbl);
+            grdRouteInfo.Children.Add(lbl);
 
         }
         /// <summary>
@@ -2666,7 +2711,7 @@ namespace RoboforkApp
         public void NewDspRouteInfo()
         {
             //Grid designer
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.Children.Clear();
+            grdRouteInfo.Children.Clear();
             int idx = 0;
             string content = "";
 
@@ -3864,7 +3909,7 @@ namespace RoboforkApp
             return;
             Fork2PC _fkInfo = Fk.ElementAt(0);
             //Grid designer
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.Children.Clear();
+            grdRouteInfo.Children.Clear();
             
             // Add info fork
             int idx = 0;
@@ -3900,7 +3945,7 @@ namespace RoboforkApp
             var Nd = service.GetAllRobofork15Demos().Where(x =>x.ForkNo == 1).OrderBy(x => x.NodeID);
 
             //Grid designer
-            (System.Windows.Application.Current.MainWindow as RoboforkMenu).grdRouteInfo.Children.Clear();
+            grdRouteInfo.Children.Clear();
 
             //Clean canvas
             ClearCanvas();

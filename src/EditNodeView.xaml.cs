@@ -3,7 +3,8 @@
  * NameNode, LAT and LOC before showing the window. On load, Load_Form copies each ListNodeInfo
  * into a row of ListModeDataTable, and the grid shows that table through a DataView, so Add and
  * Delete change the table and the grid follows. Save rebuilds NodeInf_Lst from the table rows,
- * marks one row as the selected mode and copies the edited name back to NameNode. No closes with
+ * marks one row as the selected mode, writes the first three rows to txtMode1 to txtMode3 and
+ * copies the edited name back to NameNode. No closes with
  * ExitFlg set instead and leaves the list untouched.
  */
 using RoboforkApp.DataModel;
@@ -260,6 +261,13 @@ namespace RoboforkApp
                     tmpNodeInf.ModeSelected = 0;
                 }
                 NodeInf_Lst.Add(tmpNodeInf);
+
+                // The first three rows also become txtMode1 to txtMode3, as '_'-separated
+                // Key:value items, the form DesignerCanvas.DspRouteInfo lists.
+                string mode = "Mode:" + tmpNodeInf.Mode + "_Speed:" + tmpNodeInf.Speed + "_Angle:" + tmpNodeInf.Angle + "_Height:" + tmpNodeInf.Height;
+                if (i == 0) txtMode1 = mode;
+                else if (i == 1) txtMode2 = mode;
+                else if (i == 2) txtMode3 = mode;
             }
             NameNode = txtNameNode.Text;
         }
