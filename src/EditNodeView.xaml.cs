@@ -4,8 +4,8 @@
  * into a row of ListModeDataTable, and the grid shows that table through a DataView, so Add and
  * Delete change the table and the grid follows. Save rebuilds NodeInf_Lst from the table rows,
  * marks one row as the selected mode, writes the first three rows to txtMode1 to txtMode3 and
- * copies the edited name back to NameNode. No closes with
- * ExitFlg set instead and leaves the list untouched.
+ * copies the edited name back to NameNode. No closes with ExitFlg set instead and leaves the list
+ * untouched.
  */
 using RoboforkApp.DataModel;
 using System;
