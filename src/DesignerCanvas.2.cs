@@ -662,8 +662,8 @@ namespace RoboforkApp
                     double y = mosPosition.Y - StartDrawPoint.Y;
                     double posX = Canvas.GetLeft(shapeList[currentShape]);
                     double posY = Canvas.GetTop(shapeList[currentShape]);
-                    double left = Canvas.GetLeft(shapeList[currentShape]);
-                    double top = Canvas.GetTop(shapeList[currentShape]);
+                    double left = StartDrawPoint.X;
+                    double top = StartDrawPoint.Y;
                     double width = x;
                     double height = y;
                     if (x < 0)
@@ -752,7 +752,24 @@ namespace RoboforkApp
                         double left = Canvas.GetLeft(_ucNodeFree);
                         mouseState = MouseState.Draw;
                         this.StartDrawPoint = new Point(left + UCNODE_SETLEFT, top + UCNODE_SETTOP);
+                        Point oldCenter = ellipseGeometry.Center;
                         ellipseGeometry.Center = new Point(left + UCNODE_SETLEFT, top + UCNODE_SETTOP);
+                        int k = IndexNodeInsert_List.FindIndex(n => n.X == oldCenter.X && n.Y == oldCenter.Y);
+                        if (k >= 0)                                                     //The insert marker and the name move with the node
+                        {
+                            ListIndexNodeInsert indexInsert = new ListIndexNodeInsert();
+                            indexInsert.X = StartDrawPoint.X;
+                            indexInsert.Y = StartDrawPoint.Y;
+                            IndexNodeInsert_List[k] = indexInsert;
+                        }
+                        k = NameNode_List.FindIndex(n => n.X == oldCenter.X && n.Y == oldCenter.Y);
+                        if (k >= 0)
+                        {
+                            ListNameNode nodeName = NameNode_List[k];
+                            nodeName.X = StartDrawPoint.X;
+                            nodeName.Y = StartDrawPoint.Y;
+                            NameNode_List[k] = nodeName;
+                        }
                         this.Children.Remove(_ucNodeFree);
                         this.Children.Add(_ucNodeFree);
                     }
@@ -1316,7 +1333,25 @@ namespace RoboforkApp
                             if (result == MessageBoxResult.OK)
                             {
                                 gGrpBlueNode.Children.RemoveAt(i);
-                                this.Children.Remove(NodeNo[i]);
+                                TextBlock textletter = NodeNo.FirstOrDefault(t => Canvas.GetLeft(t) == node.X - 12.5 && Canvas.GetTop(t) == node.Y - 37.5);
+                                if (textletter != null)                                     //The node's own label goes, and the rest are numbered again
+                                {
+                                    this.Children.Remove(textletter);
+                                    NodeNo.Remove(textletter);
+                                    stt -= 1;
+                                    for (int j = 0; j < NodeNo.Count; j++) NodeNo[j].Text = (j + 1).ToString();
+                                }
+                                List<Point> ends = new List<Point>();                       //Its lines go, and the nodes they led to are joined
+                                for (int j = gGrpCurverLine.Children.Count - 1; j >= 0; j--)
+                                {
+                                    LineGeometry line = (LineGeometry)gGrpCurverLine.Children[j];
+                                    if (line.StartPoint == node || line.EndPoint == node)
+                                    {
+                                        ends.Insert(0, line.StartPoint == node ? line.EndPoint : line.StartPoint);
+                                        gGrpCurverLine.Children.RemoveAt(j);
+                                    }
+                                }
+                                if (ends.Count == 2) DrawLine(ends[0], ends[1], gGrpCurverLine);
                                 return;
                             }
                             return;
@@ -1540,8 +1575,8 @@ namespace RoboforkApp
                 lineGeometry = (LineGeometry)gGrpLine.Children[gGrpLine.Children.Count - 1];
                 Point point1 = lineGeometry.EndPoint;
                 NodeInfo n2 = new NodeInfo();
-                n2.X = point.X;
-                n2.Y = point.Y;
+                n2.X = point1.X;
+                n2.Y = point1.Y;
                 n2.Mode1 = "";
                 n2.Mode2 = "";
                 n2.Mode3 = "";
@@ -1597,6 +1632,7 @@ namespace RoboforkApp
         public void DspRouteInfo()
         {
             ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.Children.Clear();
+            ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Clear();
             if (NodeInfo_List.Count != 0)
             {
                 int RowIdx = 0;// row index;
@@ -1728,8 +1764,11 @@ namespace RoboforkApp
         }
         public void AddLabeltoGrid(int RowIdx, int ColIdx, string Content)
         {
-            RowDefinition rowDef1 = new RowDefinition();
-            ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Add(rowDef1);
+            while (((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Count <= RowIdx)                  //One row per index
+            {
+                RowDefinition rowDef1 = new RowDefinition();
+                ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Add(rowDef1);
+            }
 
             // Add Name
             Label namel = new Label();
@@ -1902,7 +1941,6 @@ namespace RoboforkApp
                 this.Children.Remove(_ucNode);
                 ucNode_Lst.RemoveAt(i);
                 gGrpBlueNode.Children.RemoveAt(i);
-                NewNodeInfo_List.RemoveAt(i);
             }
             else
             {
@@ -1931,6 +1969,7 @@ namespace RoboforkApp
                 }
             }
             Lst_Node_tmp.RemoveAt(i);
+            NewNodeInfo_List.RemoveAt(i);
             NewDspRouteInfo();
             stt -= 1;
         }
@@ -2074,6 +2113,7 @@ namespace RoboforkApp
         public void NewDspRouteInfo()
         {
             ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.Children.Clear();
+            ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Clear();
             int RowIdx = 0;// row index;
             string label_cont = "";
 
@@ -2238,7 +2278,11 @@ namespace RoboforkApp
                             }
                             ReDrawAllNode();
                             stt += 1;
-                            NewInitNodeInfo_List();
+                            NewNodeInfo newInfo = new NewNodeInfo();                        //Mode entry of the inserted node, at its index
+                            newInfo.X = FreeNode.X;
+                            newInfo.Y = FreeNode.Y;
+                            newInfo.Mode = "";
+                            NewNodeInfo_List.Insert(j + 1, newInfo);
                             NewDspRouteInfo();
                             return;
                         }
@@ -2372,6 +2416,7 @@ namespace RoboforkApp
                 for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                 {
                     isInsert = false;
+                    NameNode = "";
                     EllipseGeometry n1 = (EllipseGeometry)gGrpBlueNode.Children[i];
                     Point node = n1.Center;
                     if (NameNode_List.Count > 0)
@@ -2710,6 +2755,8 @@ namespace RoboforkApp
                 gGrpScheduleNode.Children.Clear();
                 IndexNodeInsert_List.Clear();
                 NameNode_List.Clear();
+                NewNodeInfo_List.Clear();
+                stt = 1;
                 if (VehicleIndex < VehicleModel.VehicleModelList.Count)
                 {
                     if (VehicleModel.VehicleModelList[VehicleIndex].pointMapList.Count > 0)
@@ -2721,6 +2768,8 @@ namespace RoboforkApp
                             nameNode = VehicleModel.VehicleModelList[VehicleIndex].pointMapList[i].nameNode;
                             Point point = new Point(X, Y);
                             AddNode(point, gGrpBlueNode);
+                            NewInitNodeInfo_List();                                         //Mode entry and number, as for an added node
+                            stt += 1;
                             if (VehicleModel.VehicleModelList[VehicleIndex].pointMapList[i].color == ColorNode_Insert)
                             {
                                 ListIndexNodeInsert indexInsert = new ListIndexNodeInsert();
@@ -2784,6 +2833,7 @@ namespace RoboforkApp
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
                         Check = false;
+                        nameNode = "";
                         ellipseGeometry = (EllipseGeometry)gGrpBlueNode.Children[i];
                         node = ellipseGeometry.Center;
                         PointMap pointMap = new PointMap();
@@ -2840,6 +2890,7 @@ namespace RoboforkApp
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
                         Check = false;
+                        nameNode = "";
                         ellipseGeometry = (EllipseGeometry)gGrpBlueNode.Children[i];
                         node = ellipseGeometry.Center;
                         PointMap pointMap = new PointMap();
@@ -2943,6 +2994,7 @@ namespace RoboforkApp
             Fork2PC _fork = fork.ElementAt(0);
 
             ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.Children.Clear();
+            ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Clear();
             int RowIdx = 0;
             AddLabeltoGrid(RowIdx, 0, "ID");
             AddLabeltoGrid(RowIdx, 1, _fork.ForkID.ToString());
@@ -2970,6 +3022,7 @@ namespace RoboforkApp
             var nodes = NodeService.GetAllRobofork15Demos().Where(x => x.ForkNo == 1).OrderBy(x => x.NodeID);
 
             ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.Children.Clear();
+            ((RoboforkMenu)System.Windows.Application.Current.MainWindow).grdRouteInfo.RowDefinitions.Clear();
 
             ClearCanvas();
 

@@ -810,8 +810,8 @@ namespace RoboforkApp
 
                     double x1 = Canvas.GetLeft(shapeList[currentShape]);
                     double y1 = Canvas.GetTop(shapeList[currentShape]);
-                    double x2 = Canvas.GetLeft(shapeList[currentShape]);
-                    double y2 = Canvas.GetTop(shapeList[currentShape]);
+                    double x2 = StartDrawPoint.X;
+                    double y2 = StartDrawPoint.Y;
                     double x = shiftX;
                     double y = shiftY;
 
@@ -968,6 +968,16 @@ namespace RoboforkApp
                         lnn.Y = StartDrawPoint.Y;
                         lnn.nameNode = lnn1.nameNode;
                         NameNode_List[i] = lnn;
+                        // An inserted node's marker moves with it in the same way, so the node
+                        // keeps ColorNode_Insert when it is saved.
+                        int k = IndexNodeInsert_List.FindIndex(n => n.X == lnn1.X && n.Y == lnn1.Y);
+                        if (k >= 0)
+                        {
+                            ListIndexNodeInsert lin = new ListIndexNodeInsert();
+                            lin.X = StartDrawPoint.X;
+                            lin.Y = StartDrawPoint.Y;
+                            IndexNodeInsert_List[k] = lin;
+                        }
 
                     }
                 }
@@ -1646,13 +1656,35 @@ namespace RoboforkApp
                                 gGrpBlueNode.Children.RemoveAt(i);
 
                                 // The node's number label, if it has one, sits 12.5 pixels left of
-                                // its centre and 37.5 above it; stt drops with it.
+                                // its centre and 37.5 above it; stt drops with it, and the labels
+                                // left are numbered again from 1.
                                 TextBlock txt = NodeNo.FirstOrDefault(t => Canvas.GetLeft(t) == Node.X - 12.5 && Canvas.GetTop(t) == Node.Y - 37.5);
                                 if (txt != null)
                                 {
                                     Children.Remove(txt);
                                     NodeNo.Remove(txt);
                                     stt--;
+                                    for (int j = 0; j < NodeNo.Count; j++)
+                                    {
+                                        NodeNo[j].Text = (j + 1).ToString();
+                                    }
+                                }
+
+                                // The lines that joined the node go with it, and the two nodes
+                                // they led to are joined instead.
+                                List<Point> ends = new List<Point>();
+                                for (int j = gGrpCurverLine.Children.Count - 1; j >= 0; j--)
+                                {
+                                    LineGeometry lg = (LineGeometry)gGrpCurverLine.Children[j];
+                                    if (lg.StartPoint == Node || lg.EndPoint == Node)
+                                    {
+                                        ends.Insert(0, lg.StartPoint == Node ? lg.EndPoint : lg.StartPoint);
+                                        gGrpCurverLine.Children.RemoveAt(j);
+                                    }
+                                }
+                                if (ends.Count == 2)
+                                {
+                                    DrawLine(ends[0], ends[1], gGrpCurverLine);
                                 }
                             }
                             return;
@@ -2051,6 +2083,7 @@ namespace RoboforkApp
         {
             //Grid designer
             grdRouteInfo.Children.Clear();
+            grdRouteInfo.RowDefinitions.Clear();
             if (NodeInfo_List.Count == 0)
                 return;
 
@@ -2213,14 +2246,17 @@ namespace RoboforkApp
             return distance;
         }
         /// <summary>
-        /// Places a bordered label at the given row and column of the route grid. Every call
-        /// appends a RowDefinition, so the grid always has at least as many rows as the highest
-        /// index used.
+        /// Places a bordered label at the given row and column of the route grid. Rows are added
+        /// only up to the index used, so the labels of one row share it; the callers clear the rows
+        /// together with the labels.
         /// </summary>
         public void AddLabeltoGrid(int RowIdx, int ColIdx, string Content)
         {
-            RowDefinition r = new RowDefinition();
-            grdRouteInfo.RowDefinitions.Add(r);
+            while (grdRouteInfo.RowDefinitions.Count <= RowIdx)
+            {
+                RowDefinition r = new RowDefinition();
+                grdRouteInfo.RowDefinitions.Add(r);
+            }
 
             Label lbl = new Label();
             lbl.Content = Content;
@@ -2439,7 +2475,6 @@ namespace RoboforkApp
                 Children.Remove(ucNode_tmp);
                 ucNode_Lst.RemoveAt(i);
                 gGrpBlueNode.Children.RemoveAt(i);
-                NewNodeInfo_List.RemoveAt(i);
             }
             else
             {
@@ -2481,10 +2516,11 @@ namespace RoboforkApp
                 }
             }
 
-            // Lst_Node_tmp and NameNode_List lose the same index, the grid refreshes, and stt
-            // drops so the next appended node gets the next free number.
+            // Lst_Node_tmp, NameNode_List and NewNodeInfo_List lose the same index, the grid
+            // refreshes, and stt drops so the next appended node gets the next free number.
             Lst_Node_tmp.RemoveAt(i);
             NameNode_List.RemoveAt(i);
+            NewNodeInfo_List.RemoveAt(i);
             NewDspRouteInfo();
             stt--;
         }
@@ -2712,6 +2748,7 @@ namespace RoboforkApp
         {
             //Grid designer
             grdRouteInfo.Children.Clear();
+            grdRouteInfo.RowDefinitions.Clear();
             int idx = 0;
             string content = "";
 
@@ -2907,8 +2944,13 @@ namespace RoboforkApp
                             stt++;
 
                             //Get Lng, Lat
-
-                            NewInitNodeInfo_List();
+                            // The mode entry is for the inserted node and goes to its index;
+                            // NewInitNodeInfo_List would add one for the last node.
+                            NewNodeInfo nData;
+                            nData.X = FreeNode.X;
+                            nData.Y = FreeNode.Y;
+                            nData.Mode = "";
+                            NewNodeInfo_List.Insert(i + 1, nData);
                             NewDspRouteInfo();
                             return;
 
@@ -3086,6 +3128,7 @@ namespace RoboforkApp
                 {
                     //from
                     CreateNodeFlag = false;
+                    NameNode = "";
                     EllipseGeometry eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                     Point Node = eg.Center;
 
@@ -3532,6 +3575,8 @@ namespace RoboforkApp
                 gGrpScheduleNode.Children.Clear();
                 IndexNodeInsert_List.Clear();
                 NameNode_List.Clear();
+                NewNodeInfo_List.Clear();
+                stt = 1;
                 #endregion
                 if(VehicleIndex < ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList.Count)
                 {
@@ -3552,6 +3597,10 @@ namespace RoboforkApp
 
                             Point Node1 = new Point(pointMap_X, pointMap_Y);
                             AddNode(Node1, gGrpBlueNode);
+                            // Each loaded node gets its mode entry and its number, as an
+                            // appended one does.
+                            NewInitNodeInfo_List();
+                            stt++;
 
                             #region ListNode Insert Color
                             // A stored color equal to ColorNode_Insert marks the node as an
@@ -3678,6 +3727,7 @@ namespace RoboforkApp
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
                         CreateNodeFlag = false;
+                        NameNode = "";
                         eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                         Node = eg.Center;
                         #region pointMap_X, pointMap_Y
@@ -3761,6 +3811,7 @@ namespace RoboforkApp
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
                         CreateNodeFlag = false;
+                        NameNode = "";
                         eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                         Node = eg.Center;
                         #region pointMap_X, pointMap_Y
@@ -3910,6 +3961,7 @@ namespace RoboforkApp
             Fork2PC _fkInfo = Fk.ElementAt(0);
             //Grid designer
             grdRouteInfo.Children.Clear();
+            grdRouteInfo.RowDefinitions.Clear();
             
             // Add info fork
             int idx = 0;
@@ -3946,6 +3998,7 @@ namespace RoboforkApp
 
             //Grid designer
             grdRouteInfo.Children.Clear();
+            grdRouteInfo.RowDefinitions.Clear();
 
             //Clean canvas
             ClearCanvas();
