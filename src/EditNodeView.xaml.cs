@@ -96,7 +96,7 @@ namespace RoboforkApp
         /// </summary>
         public void Load_Form()
         {
-            int findIndex = 0;
+            int findIndex = -1;
             ListModeDataTable.Columns.Add("NO", typeof(int));
             ListModeDataTable.Columns.Add("MODE", typeof(string));
             ListModeDataTable.Columns.Add("SPEED", typeof(string));
@@ -132,6 +132,8 @@ namespace RoboforkApp
             }
             SourceDataView = new DataView(ListModeDataTable);
             ListEditNodeData.ItemsSource = SourceDataView;
+            // The saved mode starts selected, so a save without a click keeps it.
+            ListEditNodeData.SelectedIndex = findIndex;
             txtNameNode.Text = NameNode;
             txtNameNode.Focus();
             txtLAT.Content = LAT;
@@ -275,8 +277,9 @@ namespace RoboforkApp
         {
 
             bool Result = false;
-            // For example, "12.5", "7", "3." and "" match, while "-1", "1e3" and "1,5" do not.
-            var regex = new Regex(@"^[0-9]*(?:\.[0-9]*)?$"); //match a non-negative number with optional decimal.
+            // For example, "12.5", "7", "3.", ".5" and "" match, while ".", "-1", "1e3" and "1,5"
+            // do not.
+            var regex = new Regex(@"^(?:[0-9]+(?:\.[0-9]*)?|\.[0-9]+)?$"); //match a non-negative number with optional decimal.
             Result = regex.IsMatch(st);
             return Result;
         }

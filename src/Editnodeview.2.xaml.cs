@@ -93,7 +93,7 @@ namespace RoboforkApp
 
         public void Load_Form()
         {
-            int SelectedIndex = 0;
+            int SelectedIndex = -1;
             // The column order matters, because Rows.Add here and in CreateMode passes the values
             // by position in this order.
             ListModeDataTable.Columns.Add("NO", typeof(int));
@@ -131,6 +131,8 @@ namespace RoboforkApp
             }
             SourceDataView = new DataView(ListModeDataTable);
             ListEditNodeData.ItemsSource = SourceDataView;
+            // The saved mode starts selected, so a save without a click keeps it.
+            ListEditNodeData.SelectedIndex = SelectedIndex;
             cbMode.Focus();
             cbMode.Text = "";
             // The numeric fields start at "0", so they pass checkFloat before the user types
@@ -281,12 +283,12 @@ namespace RoboforkApp
         #region logic
         /// <summary>
         /// Accepts only unsigned digits with at most one decimal point, so "1.5" and "12" pass
-        /// while "-1" and "1e3" fail; an empty string also matches.
+        /// while ".", "-1" and "1e3" fail; an empty string also matches.
         /// </summary>
         public bool checkFloat(string st)
         {
             bool res = false;
-            Regex rex = new Regex(@"^[0-9]*(?:\.[0-9]*)?$");
+            Regex rex = new Regex(@"^(?:[0-9]+(?:\.[0-9]*)?|\.[0-9]+)?$");
             res = rex.IsMatch(st);
             return res;
         }
