@@ -45,7 +45,7 @@ namespace RoboforkApp
                         dict.Source = new Uri("..\\Resources\\LangResources.xaml", UriKind.Relative);
                         break;
                     }
-                case "fr-CA":
+                case "ja-JP":
                     {
                         dict.Source = new Uri("..\\Resources\\LangResources.ja-JP.xaml", UriKind.Relative);
                         break;

@@ -681,8 +681,7 @@ namespace RoboforkApp
             tr1.Items.Add(tr4);
 
             TreeViewItem tr41 = new TreeViewItem();
-            // This header is fixed text and does not reflect the vehicle number created above.
-            tr41.Header = "Task patterm [FK15_#1]";
+            tr41.Header = "Task patterm [FK" + IndexVehicle.ToString() + "_#1]";
             tr41.FontSize = 13;
             tr41.Name = "TaskpattermTree";
             tr41.Tag = "TaskpattermTree";

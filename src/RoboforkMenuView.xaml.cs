@@ -391,7 +391,7 @@ namespace RoboforkApp
             item8.FontSize = 14;
             item1.Items.Add(item8);
             TreeViewItem item9 = new TreeViewItem();
-            item9.Header = "Task patterm [FK15_#1]";
+            item9.Header = "Task patterm [FK" + IndexVehicle.ToString() + "_#1]";
             item9.FontSize = 14;
             item9.Name = "TaskpattermTree";
             item9.Tag = "TaskpattermTree";
