@@ -30,6 +30,8 @@ namespace RoboforkApp
         public void CreateSimulation(List<ucNode> lstNode, VehicleModel vehicleModel, int vehicleIndex)
         {
             if (this.Children.Count < 2) return;
+            _index = 0;                                                                     //Start again from the first node
+            _isGoal = false;
             this.Children.Remove(simulation);
             _lstNode = lstNode;
             vehicleModelList = vehicleModel.VehicleModelList[vehicleIndex];
@@ -40,7 +42,7 @@ namespace RoboforkApp
             double mapDistance = GetDistance(new Point(vehicleModelList.pointMapList[_index].pointMap_X,
                                                        vehicleModelList.pointMapList[_index].pointMap_Y),
                                              new Point(vehicleModelList.pointMapList[_index + 1].pointMap_X,
-                                                       vehicleModelList.pointMapList[_index + 1].pointMap_Y + 1));
+                                                       vehicleModelList.pointMapList[_index + 1].pointMap_Y));
             _speed = GetSpeed(mapDistance, distance, vehicleModelList.pointMapList[_index].speed_Map);
             _index++;
             if (_index == _lstNode.Count - 1)
@@ -71,7 +73,7 @@ namespace RoboforkApp
 
             MatrixAnimationUsingPath mPath = new MatrixAnimationUsingPath();
             mPath.PathGeometry = pGeomtry;
-            mPath.SpeedRatio = speed;
+            if (speed > 0) mPath.SpeedRatio = speed;                                        //SpeedRatio must be positive
             mPath.AutoReverse = false;
             mPath.DoesRotateWithTangent = true;
             mPath.Completed += (param0, param1) => { AnimationCompleted(_isGoal); };
@@ -95,7 +97,7 @@ namespace RoboforkApp
                 double mapDistance = GetDistance(new Point(vehicleModelList.pointMapList[_index].pointMap_X,
                                                        vehicleModelList.pointMapList[_index].pointMap_Y),
                                              new Point(vehicleModelList.pointMapList[_index + 1].pointMap_X,
-                                                       vehicleModelList.pointMapList[_index + 1].pointMap_Y + 1));
+                                                       vehicleModelList.pointMapList[_index + 1].pointMap_Y));
                 _speed = GetSpeed(mapDistance, distance, vehicleModelList.pointMapList[_index].speed_Map);                    //Calculator New Speed
 
                 _index++;

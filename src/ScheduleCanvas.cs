@@ -1,7 +1,8 @@
 /*
  * Animates a vehicle along a horizontal schedule lane, one leg at a time between consecutive
- * nodes. CreateSimulation builds the leg that starts at the current index, sets its playback speed
- * by comparing the leg's on-screen length with the matching map distance, and starts the chain.
+ * nodes. CreateSimulation stops a chain that is still running, builds the leg that starts at the
+ * first node, sets its playback speed by comparing the leg's on-screen length with the matching
+ * map distance, and starts the chain.
  * Each leg's completion handler advances _index and builds the next leg until the goal flag is
  * set, then resets the state. The fields _index, _isGoal, _startPoint, _endPoint and _speed carry
  * state from one call in the chain to the next.
@@ -57,7 +58,7 @@ namespace RoboforkApp
         #endregion
 
         /// <summary>
-        /// Builds the first leg from _index to _index + 1 and starts it. It does nothing with fewer
+        /// Builds the first leg, from node 0 to node 1, and starts it. It does nothing with fewer
         /// than two nodes or without the vehicle in the project; pointMapList needs at least as
         /// many points as the nodes used, or the indexing throws.
         /// </summary>
@@ -68,6 +69,15 @@ namespace RoboforkApp
             {
                 return;; 
             }
+
+            // A chain that is still running is stopped, so its completions no longer move _index,
+            // and the new one starts again from the first node.
+            if (simulation != null)
+            {
+                simulation.storyBoard.Stop(simulation);
+            }
+            _index = 0;
+            _isGoal = false;
 
             // Remove old robo
             this.Children.Remove(simulation);
@@ -86,7 +96,7 @@ namespace RoboforkApp
             // Measures the same two points in stored map coordinates, so GetSpeed can compare
             // screen length with map length.
             var mapDistance = GetDistance(new Point(vehicleModelList.pointMapList[_index].pointMap_X, vehicleModelList.pointMapList[_index].pointMap_Y),
-                new Point( vehicleModelList.pointMapList[_index + 1].pointMap_X, vehicleModelList.pointMapList[_index + 1].pointMap_Y + 1));
+                new Point( vehicleModelList.pointMapList[_index + 1].pointMap_X, vehicleModelList.pointMapList[_index + 1].pointMap_Y));
             _speed = GetSpeed(mapDistance, scheduleDistance, vehicleModelList.pointMapList[_index].speed_Map);
 
             // Advancing before the animation starts means the completion handler sees _index at
@@ -111,8 +121,9 @@ namespace RoboforkApp
             simulation.storyBoard = CreatPathAnimation(_startPoint, _endPoint, _speed);
 
             this.Children.Add(simulation);
-            // Begun in the control's name scope, where the target "fl" is found.
-            simulation.storyBoard.Begin(simulation);
+            // Begun in the control's name scope, where the target "fl" is found, and controllable
+            // so that a new CreateSimulation can stop it.
+            simulation.storyBoard.Begin(simulation, true);
         }
 
         /// <summary>
@@ -138,8 +149,11 @@ namespace RoboforkApp
             MatrixAnimationUsingPath animation = new MatrixAnimationUsingPath();
             animation.PathGeometry = pg;
             // SpeedRatio multiplies the playback rate, so a larger computed speed finishes the leg
-            // sooner.
-            animation.SpeedRatio = speed;
+            // sooner. It must be positive, so a speed of 0 plays the leg at the normal rate.
+            if (speed > 0)
+            {
+                animation.SpeedRatio = speed;
+            }
             animation.AutoReverse = false;
             // Rotates the matrix to face along the segment, so the vehicle points in its direction
             // of travel.
@@ -174,7 +188,7 @@ namespace RoboforkApp
 
                 var scheduleDistance = GetDistance(_startPoint, _endPoint);
                 var mapDistance = GetDistance(new Point(vehicleModelList.pointMapList[_index].pointMap_X, vehicleModelList.pointMapList[_index].pointMap_Y),
-                    new Point(vehicleModelList.pointMapList[_index + 1].pointMap_X, vehicleModelList.pointMapList[_index + 1].pointMap_Y + 1));
+                    new Point(vehicleModelList.pointMapList[_index + 1].pointMap_X, vehicleModelList.pointMapList[_index + 1].pointMap_Y));
                 _speed = GetSpeed(mapDistance, scheduleDistance, vehicleModelList.pointMapList[_index].speed_Map);
 
                 _index++;
