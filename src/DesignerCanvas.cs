@@ -548,13 +548,13 @@ namespace RoboforkApp
             {
                 // A pressed right button turns the click into a delete request in SetFreeNodes;
                 // otherwise the click adds a node.
-                bool test = false;
+                bool rightClick = false;
                 if (IsStopDrawRoute(e))
-                    test = true;
+                    rightClick = true;
 
                 StartDrawPoint = e.MouseDevice.GetPosition(this);
 
-                SetFreeNodes(StartDrawPoint, test);
+                SetFreeNodes(StartDrawPoint, rightClick);
             }
             #endregion
 
@@ -2913,19 +2913,19 @@ namespace RoboforkApp
 
                             //List
                             #region List Index Change Color
-                            ListIndexNodeInsert tmp111 = new ListIndexNodeInsert();
-                            tmp111.X = FreeNode.X;
-                            tmp111.Y = FreeNode.Y;
-                            IndexNodeInsert_List.Add(tmp111);
+                            ListIndexNodeInsert indexNodeInsert = new ListIndexNodeInsert();
+                            indexNodeInsert.X = FreeNode.X;
+                            indexNodeInsert.Y = FreeNode.Y;
+                            IndexNodeInsert_List.Add(indexNodeInsert);
                             #endregion
 
 
                             #region List Index Node
-                            ListNameNode tmp222 = new ListNameNode();
-                            tmp222.X = FreeNode.X;
-                            tmp222.Y = FreeNode.Y;
-                            tmp222.nameNode = NameNode;
-                            NameNode_List.Insert(i + 1, tmp222);
+                            ListNameNode listNameNode = new ListNameNode();
+                            listNameNode.X = FreeNode.X;
+                            listNameNode.Y = FreeNode.Y;
+                            listNameNode.nameNode = NameNode;
+                            NameNode_List.Insert(i + 1, listNameNode);
                             #endregion
 
                             //change index ucNode
@@ -2971,11 +2971,11 @@ namespace RoboforkApp
                 CreateMapNode(FreeNode, gGrpBlueNode.Children.Count, ColorNode_Add, NameNode);
 
                 #region lstNameNode
-                ListNameNode tmp222 = new ListNameNode();
-                tmp222.X = FreeNode.X;
-                tmp222.Y = FreeNode.Y;
-                tmp222.nameNode = NameNode;
-                NameNode_List.Add(tmp222);
+                ListNameNode listNameNode = new ListNameNode();
+                listNameNode.X = FreeNode.X;
+                listNameNode.Y = FreeNode.Y;
+                listNameNode.nameNode = NameNode;
+                NameNode_List.Add(listNameNode);
                 #endregion
 
 
@@ -3029,11 +3029,11 @@ namespace RoboforkApp
                 {
                     CreateMapNode(FreeNode, gGrpBlueNode.Children.Count, ColorNode_Add, NameNode);
                     #region lstNameNode
-                    ListNameNode tmp222 = new ListNameNode();
-                    tmp222.X = FreeNode.X;
-                    tmp222.Y = FreeNode.Y;
-                    tmp222.nameNode = NameNode;
-                    NameNode_List.Add(tmp222);
+                    ListNameNode listNameNode = new ListNameNode();
+                    listNameNode.X = FreeNode.X;
+                    listNameNode.Y = FreeNode.Y;
+                    listNameNode.nameNode = NameNode;
+                    NameNode_List.Add(listNameNode);
                     #endregion
 
 
@@ -3121,13 +3121,13 @@ namespace RoboforkApp
         public void BindBlueNode2ucNode()
         {
             string NameNode = "";
-            bool CreateNodeFlag;
+            bool isInsertNode;
             if (gGrpBlueNode.Children.Count > 0)
             {
                 for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                 {
                     //from
-                    CreateNodeFlag = false;
+                    isInsertNode = false;
                     NameNode = "";
                     EllipseGeometry eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                     Point Node = eg.Center;
@@ -3151,12 +3151,12 @@ namespace RoboforkApp
                         {
                             if (Node.X == IndexNodeInsert_List[j].X && Node.Y == IndexNodeInsert_List[j].Y)
                             {
-                                CreateNodeFlag = true;
+                                isInsertNode = true;
                             }
                         }
                     }
 
-                    if (CreateNodeFlag == true)
+                    if (isInsertNode == true)
                     {
                         CreateMapNode(Node, i, ColorNode_Insert, NameNode);
                     }
@@ -3607,19 +3607,19 @@ namespace RoboforkApp
                             // inserted one, so its control keeps that color after rebinding.
                             if (ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList[VehicleIndex].pointMapList[i].color == ColorNode_Insert)
                             {
-                                ListIndexNodeInsert tmpTmp = new ListIndexNodeInsert();
-                                tmpTmp.X = pointMap_X;
-                                tmpTmp.Y = pointMap_Y;
-                                IndexNodeInsert_List.Add(tmpTmp);
+                                ListIndexNodeInsert indexNodeInsert = new ListIndexNodeInsert();
+                                indexNodeInsert.X = pointMap_X;
+                                indexNodeInsert.Y = pointMap_Y;
+                                IndexNodeInsert_List.Add(indexNodeInsert);
                             }
                             #endregion
 
                             #region List_NameNode
-                            ListNameNode tmpTmp1 = new ListNameNode();
-                            tmpTmp1.X = pointMap_X;
-                            tmpTmp1.Y = pointMap_Y;
-                            tmpTmp1.nameNode = NameNode;
-                            NameNode_List.Add(tmpTmp1);
+                            ListNameNode listNameNode = new ListNameNode();
+                            listNameNode.X = pointMap_X;
+                            listNameNode.Y = pointMap_Y;
+                            listNameNode.nameNode = NameNode;
+                            NameNode_List.Add(listNameNode);
                             #endregion
 
 
@@ -3690,8 +3690,8 @@ namespace RoboforkApp
             Point Node;
 
             ListNodeInfo listNodeInfo = new ListNodeInfo();
-            VehicleModelList vehicleModeljson = new VehicleModelList();
-            bool CreateNodeFlag = false;
+            VehicleModelList vehicleModel = new VehicleModelList();
+            bool isInsertNode = false;
             string NameNode = "";
 
 
@@ -3726,34 +3726,34 @@ namespace RoboforkApp
                 {
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
-                        CreateNodeFlag = false;
+                        isInsertNode = false;
                         NameNode = "";
                         eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                         Node = eg.Center;
                         #region pointMap_X, pointMap_Y
-                        PointMap pm_tmp11 = new PointMap();
-                        pm_tmp11.pointMap_X = ConvertPointDisplayToActual(Node.X, Scale_X, PointMapStart_X);
-                        pm_tmp11.pointMap_Y = ConvertPointDisplayToActual(Node.Y, Scale_Y, PointMapStart_Y);
+                        PointMap pointMapTmp = new PointMap();
+                        pointMapTmp.pointMap_X = ConvertPointDisplayToActual(Node.X, Scale_X, PointMapStart_X);
+                        pointMapTmp.pointMap_Y = ConvertPointDisplayToActual(Node.Y, Scale_Y, PointMapStart_Y);
                         // speed_Map starts at 1; when the node has info items, the loop below sets
                         // it to the first item's Speed.
-                        pm_tmp11.speed_Map = 1;
+                        pointMapTmp.speed_Map = 1;
 
                         if (IndexNodeInsert_List.Count > 0)
                         {
                             for (int j = 0; j < IndexNodeInsert_List.Count; j++)
                             {
                                 if (Node.X == IndexNodeInsert_List[j].X && Node.Y == IndexNodeInsert_List[j].Y)
-                                    CreateNodeFlag = true;
+                                    isInsertNode = true;
                             }
                         }
 
-                        if (CreateNodeFlag == true)
+                        if (isInsertNode == true)
                         {
-                            pm_tmp11.color = ColorNode_Insert;
+                            pointMapTmp.color = ColorNode_Insert;
                         }
                         else
                         {
-                            pm_tmp11.color = ColorNode_Add;
+                            pointMapTmp.color = ColorNode_Add;
                         }
 
                         if (NameNode_List.Count > 0)
@@ -3765,7 +3765,7 @@ namespace RoboforkApp
                             }
                         }
 
-                        pm_tmp11.nameNode = NameNode;
+                        pointMapTmp.nameNode = NameNode;
 
                         #endregion
 
@@ -3775,9 +3775,9 @@ namespace RoboforkApp
                         eg = (EllipseGeometry)gGrpScheduleNode.Children[i];
                         Node = eg.Center;
 
-                        pm_tmp11.pointSchedule_X = Node.X;
-                        pm_tmp11.pointSchedule_Y = Node.Y;
-                        pm_tmp11.speed_Schedule = 0.2;
+                        pointMapTmp.pointSchedule_X = Node.X;
+                        pointMapTmp.pointSchedule_Y = Node.Y;
+                        pointMapTmp.speed_Schedule = 0.2;
                         #endregion
 
 
@@ -3785,32 +3785,32 @@ namespace RoboforkApp
                         {
                             foreach (ListNodeInfo item in Lst_Node_tmp[i].NodeInfo_tmp)
                             {
-                                pm_tmp11.ListNodeInfo.Add(item);
-                                pm_tmp11.speed_Map = Lst_Node_tmp[i].NodeInfo_tmp[0].Speed;
+                                pointMapTmp.ListNodeInfo.Add(item);
+                                pointMapTmp.speed_Map = Lst_Node_tmp[i].NodeInfo_tmp[0].Speed;
                             }
                         }
                         #endregion
 
-                        ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList[VehicleIndex].pointMapList.Add(pm_tmp11);
+                        ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList[VehicleIndex].pointMapList.Add(pointMapTmp);
                     }
                 }
 
             }
             else
             {
-                vehicleModeljson.VehicleName = VehicleItem;
+                vehicleModel.VehicleName = VehicleItem;
                 #region vehicle pointstart end map
-                vehicleModeljson.pointMapStart_X = PointMapStart_X;
-                vehicleModeljson.pointMapStart_Y = PointMapStart_Y;
-                vehicleModeljson.pointMapEnd_X = PointMapEnd_X;
-                vehicleModeljson.pointMapEnd_Y = PointMapEnd_Y;
+                vehicleModel.pointMapStart_X = PointMapStart_X;
+                vehicleModel.pointMapStart_Y = PointMapStart_Y;
+                vehicleModel.pointMapEnd_X = PointMapEnd_X;
+                vehicleModel.pointMapEnd_Y = PointMapEnd_Y;
                 #endregion
                 if (gGrpBlueNode.Children.Count > 0)
                 {
 
                     for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
                     {
-                        CreateNodeFlag = false;
+                        isInsertNode = false;
                         NameNode = "";
                         eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                         Node = eg.Center;
@@ -3825,11 +3825,11 @@ namespace RoboforkApp
                             for (int j = 0; j < IndexNodeInsert_List.Count; j++)
                             {
                                 if (Node.X == IndexNodeInsert_List[j].X && Node.Y == IndexNodeInsert_List[j].Y)
-                                    CreateNodeFlag = true;
+                                    isInsertNode = true;
                             }
                         }
 
-                        if (CreateNodeFlag == true)
+                        if (isInsertNode == true)
                         {
                             pointMapTmp.color = ColorNode_Insert;
                         }
@@ -3870,12 +3870,12 @@ namespace RoboforkApp
                         pointMapTmp.speed_Schedule = 0.2;
 
                         #endregion
-                        vehicleModeljson.pointMapList.Add(pointMapTmp);
+                        vehicleModel.pointMapList.Add(pointMapTmp);
                     }
                 }
                 // The new vehicle lands at the old list count, which equals VehicleIndex when
                 // GetIndexVehicle found no match, so the next call takes the update branch.
-                ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList.Add(vehicleModeljson);
+                ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList.Add(vehicleModel);
             }
 
 
@@ -4092,9 +4092,9 @@ namespace RoboforkApp
 
         }
 
-        public double ConvertScaleMap(double distance, double const1000)
+        public double ConvertScaleMap(double distance, double displayDistance)
         {
-            return distance / const1000;
+            return distance / displayDistance;
         }
 
         /// <summary>

@@ -22,11 +22,11 @@ namespace RoboforkApp.Commons
             return parent as ItemsControl;
         }
         /// <summary>
-        /// Divides a distance by the given factor, for example 5000 / 1000 = 5.
+        /// Divides a map distance by the display distance, for example 5000 / 1000 = 5.
         /// </summary>
-        public double ConvertScaleMap(double distance, double const1000)
+        public double ConvertScaleMap(double distance, double displayDistance)
         {
-            return distance / const1000;
+            return distance / displayDistance;
         }
         public double ConvertPointMap(double x, double scale)
         {
