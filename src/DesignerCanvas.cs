@@ -237,7 +237,7 @@ namespace RoboforkApp
         /// <summary>
         /// Pixel offset of the indicator text from the rectangle corners.
         /// </summary>
-        private int indicatorAligment = 2;
+        private int indicatorAlignment = 2;
 
         /// <summary>
         /// readMapFan stays true until ReadFile runs, and while it is true appended waypoints skip
@@ -614,8 +614,8 @@ namespace RoboforkApp
 
                     shapePosIndicator.Text =
                         "(" + Math.Round(left, 0) + "," + Math.Round(top, 0) + ")";
-                    shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment);
-                    shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment);
+                    shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment);
+                    shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment);
 
 
                     double width = (int)shapeList[currentShape].Width;
@@ -623,8 +623,8 @@ namespace RoboforkApp
 
                     shapeSizeIndicator.Text =
                         "(" + Math.Round(width, 0) + "," + Math.Round(height, 0) + ")";
-                    shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment + width);
-                    shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment + height);
+                    shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment + width);
+                    shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment + height);
 
                     // The indicators are added here and removed in OnMouseUp, so they must not
                     // already be children when a mouse-down reaches this point.
@@ -648,16 +648,16 @@ namespace RoboforkApp
 
                     shapePosIndicator.Text =
                         "(" + Math.Round(left, 0) + "," + Math.Round(top, 0) + ")";
-                    shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment);
-                    shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment);
+                    shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment);
+                    shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment);
 
                     double width = (int)shapeList[currentShape].Width;
                     double height = (int)shapeList[currentShape].Height;
 
                     shapeSizeIndicator.Text =
                         "(" + Math.Round(width, 0) + "," + Math.Round(height, 0) + ")";
-                    shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment + width);
-                    shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment + height);
+                    shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment + width);
+                    shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment + height);
 
                     Children.Add(shapePosIndicator);
                     Children.Add(shapeSizeIndicator);
@@ -725,7 +725,7 @@ namespace RoboforkApp
             #endregion
 
 
-            #region Obsstacle
+            #region Obstacle
 
             else if (Operation == OperationState.DrawObstract)
             {
@@ -840,16 +840,16 @@ namespace RoboforkApp
 
                 shapePosIndicator.Text =
                     "(" + Math.Round(left, 0) + "," + Math.Round(top, 0) + ")";
-                shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment);
-                shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment);
+                shapePosIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment);
+                shapePosIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment);
 
                 double sizeWidth = (int)shapeList[currentShape].Width;
                 double sizeHeight = (int)shapeList[currentShape].Height;
 
                 shapeSizeIndicator.Text =
                     "(" + Math.Round(sizeWidth, 0) + "," + Math.Round(sizeHeight, 0) + ")";
-                shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAligment + sizeWidth);
-                shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAligment + sizeHeight);
+                shapeSizeIndicator.SetValue(Canvas.LeftProperty, left + indicatorAlignment + sizeWidth);
+                shapeSizeIndicator.SetValue(Canvas.TopProperty, top + indicatorAlignment + sizeHeight);
             }
             #endregion
 
@@ -1426,10 +1426,10 @@ namespace RoboforkApp
         /// <summary>
         /// Appends a 25-pixel circle, so a group's node order is the order of AddNode calls.
         /// </summary>
-        private void AddNode(Point centerPoit, GeometryGroup geometryGroup)
+        private void AddNode(Point centerPoint, GeometryGroup geometryGroup)
         {
             double r = RADIUS_NODE;
-            geometryGroup.Children.Add(new EllipseGeometry(centerPoit, r, r));
+            geometryGroup.Children.Add(new EllipseGeometry(centerPoint, r, r));
         }
 
         /// <summary>

@@ -157,14 +157,14 @@ namespace RoboforkApp
                     {
                         StopFocusAllButton();
 
-                        DoBeginSetAutoNotes();
+                        DoBeginSetAutoNodes();
                         break;
                     }
                 case "SetFreeNodes":
                     {
                         StopFocusAllButton();
                         ((Button)sender).Background = GetBrushesFromHex("#bee6fd");
-                        DoBeginSetFreeNotes();
+                        DoBeginSetFreeNodes();
                         break;
                     }
                 case "EditNode":
@@ -200,7 +200,7 @@ namespace RoboforkApp
         /// <summary>
         /// Set auto nodes.
         /// </summary>
-        private void DoBeginSetAutoNotes()
+        private void DoBeginSetAutoNodes()
         {
             MyDesignerCanvas.SetAutoNodes();
         }
@@ -208,7 +208,7 @@ namespace RoboforkApp
         /// <summary>
         /// Set free nodes.
         /// </summary>
-        private void DoBeginSetFreeNotes()
+        private void DoBeginSetFreeNodes()
         {
             MyDesignerCanvas.Init();
             MyDesignerCanvas.Operation = DesignerCanvas.OperationState.DrawSetFreeNode;

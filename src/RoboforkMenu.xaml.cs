@@ -32,7 +32,7 @@ namespace RoboforkApp
         /// Logical map size, matching the 1000x1000 MCGrid in the XAML. The on-screen scale is
         /// actual size divided by this value.
         /// </summary>
-        private const double CanvasdWidth = 1000;
+        private const double CanvasWidth = 1000;
         private const double CanvasHeight = 1000;
         /// <summary>
         /// Shared helper whose GetSelectedTreeViewItemParent is used to walk up the tree from a
@@ -109,7 +109,7 @@ namespace RoboforkApp
             h = this.GridCanVas.ActualHeight;
 
             DataModel.ScaleCanvas sc = new DataModel.ScaleCanvas();
-            sc.scaleWidthCanvas = (w / CanvasdWidth);
+            sc.scaleWidthCanvas = (w / CanvasWidth);
             sc.scaleHeightCanvas = (h / CanvasHeight);
             MyDesignerCanvas.DataContext = sc;
 
@@ -188,7 +188,7 @@ namespace RoboforkApp
             {
 
                 case "NodeTree":
-                    NewDoBeginSetFreeNotes();
+                    NewDoBeginSetFreeNodes();
                     break;
 
                 case "SetupRestriction":
@@ -216,11 +216,11 @@ namespace RoboforkApp
                     break;
 
                 case "SetAutoNodes":
-                    DoBeginSetAutoNotes();
+                    DoBeginSetAutoNodes();
                     break;
 
                 case "SetFreeNodes":
-                    DoBeginSetFreeNotes();
+                    DoBeginSetFreeNodes();
                     break;
 
                 case "ScheduleRoute":
@@ -252,10 +252,10 @@ namespace RoboforkApp
         }
        
         /// <summary>
-        /// Unlike DoBeginSetFreeNotes, this also reassigns scheduleCanvas after Init, repeating the
+        /// Unlike DoBeginSetFreeNodes, this also reassigns scheduleCanvas after Init, repeating the
         /// link made in Load_Form.
         /// </summary>
-        private void NewDoBeginSetFreeNotes()
+        private void NewDoBeginSetFreeNodes()
         {
             MyDesignerCanvas.Init();
             MyDesignerCanvas.Operation = DesignerCanvas.OperationState.NewDrawSetFreeNode;
@@ -327,12 +327,12 @@ namespace RoboforkApp
 
         }
         
-        private void DoBeginSetAutoNotes()
+        private void DoBeginSetAutoNodes()
         {
             MyDesignerCanvas.SetAutoNodes();
         }
 
-        private void DoBeginSetFreeNotes()
+        private void DoBeginSetFreeNodes()
         {
             MyDesignerCanvas.Init();
             MyDesignerCanvas.Operation = DesignerCanvas.OperationState.DrawSetFreeNode;
@@ -448,21 +448,21 @@ namespace RoboforkApp
             string strHeader = treeitem.Header.ToString();
 
             string strProjectItem = "ProjectAAA";
-            TreeViewItem parantTreeItem = this.Vehicle;
+            TreeViewItem parentTreeItem = this.Vehicle;
 
             TreeViewItem originalSource = e.OriginalSource as TreeViewItem;
             if (originalSource != null)
             {
                 ItemsControl parentTreeViewItem = cm.GetSelectedTreeViewItemParent(originalSource);
-                parantTreeItem = parentTreeViewItem as TreeViewItem;
+                parentTreeItem = parentTreeViewItem as TreeViewItem;
             }
 
 
             TreeViewItem tr = this.Vehicle;
             
-            if (parantTreeItem != null)
+            if (parentTreeItem != null)
             {
-                ItemsControl tm = cm.GetSelectedTreeViewItemParent(parantTreeItem);
+                ItemsControl tm = cm.GetSelectedTreeViewItemParent(parentTreeItem);
                 tr = tm as TreeViewItem;
                 strProjectItem = tr.Name.ToString();
             }
@@ -470,7 +470,7 @@ namespace RoboforkApp
             switch (strTag)
             {
                 case "VehicleAddTree":
-                    AddNewVehicleItem(parantTreeItem);
+                    AddNewVehicleItem(parentTreeItem);
                     break;
 
                 case "VehicleItem":

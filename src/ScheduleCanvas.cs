@@ -118,7 +118,7 @@ namespace RoboforkApp
             // removed from Children.
             simulation = new simulationRobo();
 
-            simulation.storyBoard = CreatPathAnimation(_startPoint, _endPoint, _speed);
+            simulation.storyBoard = CreatePathAnimation(_startPoint, _endPoint, _speed);
 
             this.Children.Add(simulation);
             // Begun in the control's name scope, where the target "fl" is found, and controllable
@@ -127,17 +127,17 @@ namespace RoboforkApp
         }
 
         /// <summary>
-        /// Builds a one-segment straight path from startPoint to endPoit and returns a storyboard
+        /// Builds a one-segment straight path from startPoint to endPoint and returns a storyboard
         /// that moves a matrix transform along it.
         /// </summary>
-        private Storyboard CreatPathAnimation(Point startPoint, Point endPoit, double speed)
+        private Storyboard CreatePathAnimation(Point startPoint, Point endPoint, double speed)
         {
             PathGeometry pg = new PathGeometry();
             PathFigure pf = new PathFigure();
             pf.StartPoint = startPoint;
 
             LineSegment ls = new LineSegment();
-            ls.Point = endPoit;
+            ls.Point = endPoint;
             pf.Segments.Add(ls);
 
             pg.Figures.Add(pf);
