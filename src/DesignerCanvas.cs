@@ -442,8 +442,7 @@ namespace RoboforkApp
             // state at that moment.
             get
             {
-                var selectedItems = this.Children.OfType<DesignerItem>().Where(item => item.IsSelected);
-                return selectedItems;
+                return this.Children.OfType<DesignerItem>().Where(item => item.IsSelected);
             }
         }
 
@@ -808,8 +807,6 @@ namespace RoboforkApp
                     double shiftX = mouseNow.X - StartDrawPoint.X;
                     double shiftY = mouseNow.Y - StartDrawPoint.Y;
 
-                    double x1 = Canvas.GetLeft(shapeList[currentShape]);
-                    double y1 = Canvas.GetTop(shapeList[currentShape]);
                     double x2 = StartDrawPoint.X;
                     double y2 = StartDrawPoint.Y;
                     double x = shiftX;
@@ -962,8 +959,7 @@ namespace RoboforkApp
                         // name stays, and the coordinates move so that later exact-match lookups
                         // still find it.
                         ListNameNode lnn = new ListNameNode();
-                        ListNameNode lnn1 = new ListNameNode();
-                        lnn1 = NameNode_List[i];
+                        ListNameNode lnn1 = NameNode_List[i];
                         lnn.X = StartDrawPoint.X;
                         lnn.Y = StartDrawPoint.Y;
                         lnn.nameNode = lnn1.nameNode;
@@ -1003,8 +999,6 @@ namespace RoboforkApp
 
             if (Operation == OperationState.NewDrawSetFreeNode)
             {
-                Point FreeNode = e.MouseDevice.GetPosition(this);
-
                 #region NewDrawnode
                 // The first click in this mode always creates a node and sets isDrawingNode, so
                 // later clicks can delete or create.
@@ -2052,8 +2046,7 @@ namespace RoboforkApp
         {
             for (int i = 0; i < NodeInfo_List.Count; i++)
             {
-                NodeInfo nInfo = new NodeInfo();
-                nInfo = NodeInfo_List[i];
+                NodeInfo nInfo = NodeInfo_List[i];
 
                 if (nInfo.X == x && nInfo.Y == y)
                 {
@@ -2092,8 +2085,7 @@ namespace RoboforkApp
 
             for (int i = 0; i < NodeInfo_List.Count; i++)
             {
-                NodeInfo nInfo = new NodeInfo();
-                nInfo = NodeInfo_List[i];
+                NodeInfo nInfo = NodeInfo_List[i];
 
                 if (i == 0)
                 {
@@ -2286,7 +2278,7 @@ namespace RoboforkApp
             {
                 _goalPoint = new ucStartEndButton();
                 _goalPoint.btnWidth = NodeSchedule_X;
-                _goalPoint.btnHeight = NodeSchedule_X; ;
+                _goalPoint.btnHeight = NodeSchedule_X;
                 _goalPoint.buttText = "G";
                 Canvas.SetLeft(_goalPoint, 675);
                 Canvas.SetTop(_goalPoint, 75);
@@ -2677,10 +2669,7 @@ namespace RoboforkApp
 
                         // The old control is removed and CreateMapNode inserts a new one at the
                         // same index, which shows the new name and the color stored for this node.
-                        ucNode ucNode1 = new ucNode();
-                        ucNode1 = ucNode_Lst[i];
-
-                        Children.Remove(ucNode1);
+                        Children.Remove(ucNode_Lst[i]);
                         ucNode_Lst.RemoveAt(i);
 
                         string Color = ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList[VehicleIndex].pointMapList[i].color;
@@ -2694,9 +2683,7 @@ namespace RoboforkApp
                         Lst_Node_tmp[i].NodeInfo_tmp.Clear();
                         for (int k = 0; k < lstNodeInfo_tmp.Count; k++)
                         {
-                            ListNodeInfo n = new ListNodeInfo();
-                            n = lstNodeInfo_tmp[k];
-                            Lst_Node_tmp[i].NodeInfo_tmp.Add(n);
+                            Lst_Node_tmp[i].NodeInfo_tmp.Add(lstNodeInfo_tmp[k]);
                         }
 
 
@@ -2727,8 +2714,7 @@ namespace RoboforkApp
         {
             for (int i = 0; i < NewNodeInfo_List.Count; i++)
             {
-                NewNodeInfo nInfo = new NewNodeInfo();
-                nInfo = NewNodeInfo_List[i];
+                NewNodeInfo nInfo = NewNodeInfo_List[i];
                 if (nInfo.X == x && nInfo.Y == y)
                 {
                     nInfo.Mode = st;
@@ -2891,8 +2877,7 @@ namespace RoboforkApp
                         {
                             // The inserted node is moved onto the segment, so the polyline keeps
                             // its shape.
-                            Point FreeNode_tmp = ConvertNodeinLine(FreeNode, Node1, Node2);
-                            FreeNode = FreeNode_tmp;
+                            FreeNode = ConvertNodeinLine(FreeNode, Node1, Node2);
 
                             ////add ucNode_Lst
                             CreateMapNode(FreeNode, i + 1, ColorNode_Insert, NameNode);
@@ -3178,13 +3163,11 @@ namespace RoboforkApp
         public Point ConvertNodeinLine(Point point, Point l1, Point l2)
         {
             
-            Point returnPoint = new Point(); ;
+            Point returnPoint = new Point();
             double x = 0;
             double y = 0;
-            double distanceL1L2 = 0;
-            double distancePointL1 = 0;
-            distanceL1L2 = DistanceTo(l1, l2);
-            distancePointL1 = DistanceTo(l1, point);
+            double distanceL1L2 = DistanceTo(l1, l2);
+            double distancePointL1 = DistanceTo(l1, point);
 
             if (l1.X == l2.X)
             {
@@ -3328,8 +3311,7 @@ namespace RoboforkApp
             EllipseGeometry eg;
             Point point1;
             Point point2;
-            Point Pt_tmp;
-            Pt_tmp = new Point();
+            Point Pt_tmp = new Point();
             double r1 = NodeSchedule_X;
             double y = CanvasScheduleHeight / 2;
             double x1 = CanvasScheduleWidth - NodeSchedule_X - NodeSchedule_X;
@@ -3347,9 +3329,7 @@ namespace RoboforkApp
             {
                 for (int i = 0; i < ucScheduleNode_Lst.Count; i++)
                 {
-                    ucNode ucNode = new ucNode();
-                    ucNode = ucScheduleNode_Lst[i];
-                    scheduleCanvas.Children.Remove(ucNode);
+                    scheduleCanvas.Children.Remove(ucScheduleNode_Lst[i]);
                 }
                 ucScheduleNode_Lst.Clear();
             }
@@ -3365,8 +3345,6 @@ namespace RoboforkApp
             #endregion
 
             #region get distance
-            lstDistance = new List<double>();
-
             if (gGrpBlueNode.Children.Count > 0)
             {
                 for (int i = 0; i < gGrpBlueNode.Children.Count; i++)
@@ -3407,7 +3385,6 @@ namespace RoboforkApp
             if (lstDistance.Count > 0)
             {
                 distanceTotal = 0;
-                double temp;
                 for (int i = 0; i < lstDistance.Count; i++)
                 {
                     distanceTotal += lstDistance[i];
@@ -3415,8 +3392,7 @@ namespace RoboforkApp
 
                 for (int i = 0; i < lstDistance.Count; i++)
                 {
-                    temp = lstDistance[i] * (x1 / distanceTotal);
-                    lstDistance[i] = temp;
+                    lstDistance[i] = lstDistance[i] * (x1 / distanceTotal);
                 }
             }
 
@@ -3645,8 +3621,6 @@ namespace RoboforkApp
                             // CreateVehicleNode runs before SetScheduleRoute, a schedule node for
                             // every blue node.
                             AddNode(Node1, gGrpScheduleNode);
-
-                            NameNode = ProjectModel.ProjectModelList[ProjectIndex].VehicleModelList[VehicleIndex].pointMapList[i].nameNode;
                         }
                     }
 
@@ -3689,7 +3663,6 @@ namespace RoboforkApp
             EllipseGeometry eg;
             Point Node;
 
-            ListNodeInfo listNodeInfo = new ListNodeInfo();
             VehicleModelList vehicleModel = new VehicleModelList();
             bool isInsertNode = false;
             string NameNode = "";
@@ -3924,7 +3897,6 @@ namespace RoboforkApp
         /// </summary>
         public void ReDrawAllNode2()
         {
-            LineGeometry lgTmp = new LineGeometry();
             gGrpScheduleLine.Children.Clear();
             scheduleCanvas.Children.Remove(pScheduleLine);
             for (int i = 0; i < gGrpScheduleNode.Children.Count - 1; i++)
@@ -4057,9 +4029,7 @@ namespace RoboforkApp
             {
                 for (int i = 0; i < ucScheduleNode_Lst.Count; i++)
                 {
-                    ucNode ucNode = new ucNode();
-                    ucNode = ucScheduleNode_Lst[i];
-                    scheduleCanvas.Children.Remove(ucNode);
+                    scheduleCanvas.Children.Remove(ucScheduleNode_Lst[i]);
                 }
                 ucScheduleNode_Lst.Clear();
             }
@@ -4085,9 +4055,8 @@ namespace RoboforkApp
         /// </summary>
         public void getScaleMap()
         {
-            double const1000 = DISTANCEMAPDISPLAY;
-            Scale_X = ConvertScaleMap((PointMapEnd_X - PointMapStart_X), const1000);
-            Scale_Y = ConvertScaleMap((PointMapEnd_Y - PointMapStart_Y), const1000);
+            Scale_X = ConvertScaleMap((PointMapEnd_X - PointMapStart_X), DISTANCEMAPDISPLAY);
+            Scale_Y = ConvertScaleMap((PointMapEnd_Y - PointMapStart_Y), DISTANCEMAPDISPLAY);
 
 
         }

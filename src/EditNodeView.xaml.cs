@@ -120,7 +120,7 @@ namespace RoboforkApp
                     Selected = NodeInf_Lst[i].ModeSelected;
                     // NO is a one-based position, so three nodes give rows numbered 1, 2 and 3;
                     // the numbers are turned into text to fit the string columns.
-                    ListModeDataTable.Rows.Add((i + 1), NodeInf_Lst[i].Mode, Speed, Angle, Height, Selected);
+                    ListModeDataTable.Rows.Add((i + 1), Mode, Speed, Angle, Height, Selected);
                 }
             }
             for (int i = 0; i < ListModeDataTable.Rows.Count; i++)
@@ -193,8 +193,7 @@ namespace RoboforkApp
         {
             // With no grid selection the last row is removed; on an empty table the index becomes
             // -1 and nothing is removed.
-            int selectedIndex = -1;
-            selectedIndex = ListEditNodeData.SelectedIndex;
+            int selectedIndex = ListEditNodeData.SelectedIndex;
             if (selectedIndex < 0)
             {
                 selectedIndex = ListModeDataTable.Rows.Count - 1;
@@ -225,11 +224,10 @@ namespace RoboforkApp
         }
         public void NewDoBeginSave()
         {
-            int selectedIndex = -1;
             // The grid's selected row becomes the chosen mode, or the first row when nothing is
             // selected; every other row gets 0, so a non-empty table always yields exactly one
             // selected mode.
-            selectedIndex = ListEditNodeData.SelectedIndex;
+            int selectedIndex = ListEditNodeData.SelectedIndex;
             if (selectedIndex < 0)
             {
                 selectedIndex = 0;
@@ -275,13 +273,10 @@ namespace RoboforkApp
         }
         public bool checkFloat(string st)
         {
-
-            bool Result = false;
             // For example, "12.5", "7", "3.", ".5" and "" match, while ".", "-1", "1e3" and "1,5"
             // do not.
             var regex = new Regex(@"^(?:[0-9]+(?:\.[0-9]*)?|\.[0-9]+)?$"); //match a non-negative number with optional decimal.
-            Result = regex.IsMatch(st);
-            return Result;
+            return regex.IsMatch(st);
         }
         public void clearField()
         {

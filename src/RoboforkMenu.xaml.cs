@@ -102,11 +102,8 @@ namespace RoboforkApp
         /// </summary>
         public void GetScaleCanVas()
         {
-            double w = 0;
-            double h = 0;
-            
-            w = this.GridCanVas.ActualWidth;
-            h = this.GridCanVas.ActualHeight;
+            double w = this.GridCanVas.ActualWidth;
+            double h = this.GridCanVas.ActualHeight;
 
             DataModel.ScaleCanvas sc = new DataModel.ScaleCanvas();
             sc.scaleWidthCanvas = (w / CanvasWidth);
@@ -121,11 +118,8 @@ namespace RoboforkApp
         /// </summary>
         public void GetScheduleCanVas()
         {
-            double w = 0;
-            double h = 0;
-
-            w = this.MCGridShedule.ActualWidth;
-            h = this.MCGridShedule.ActualHeight;
+            double w = this.MCGridShedule.ActualWidth;
+            double h = this.MCGridShedule.ActualHeight;
 
             DesignerCanvas.CanvasScheduleWidth = w;
             DesignerCanvas.CanvasScheduleHeight = h;
@@ -133,17 +127,14 @@ namespace RoboforkApp
 
         }
         /// <summary>
-        /// The Image control only holds the decoded bitmap; the bitmap is painted as the background
-        /// brush of the 1000x1000 MCGrid. The pack URI names a resource compiled into the
-        /// application.
+        /// The decoded bitmap is painted as the background brush of the 1000x1000 MCGrid. The pack
+        /// URI names a resource compiled into the application.
         /// </summary>
         private void DisplayMap_1()
         {
             ImageBrush ib = new System.Windows.Media.ImageBrush();
-            Image imgSource= new Image();
 
-                imgSource.Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/mapindex.png", UriKind.Absolute));
-                ib.ImageSource = imgSource.Source;           
+                ib.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/Images/mapindex.png", UriKind.Absolute));
 
                 //Apply the brush to the page background.
                 MCGrid.Background = ib;
@@ -156,10 +147,8 @@ namespace RoboforkApp
         private void DisplayMap_2()
         {
             ImageBrush ib = new System.Windows.Media.ImageBrush();
-            Image imgSource = new Image();
 
-            imgSource.Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/map.png", UriKind.Absolute));
-            ib.ImageSource = imgSource.Source;
+            ib.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/Images/map.png", UriKind.Absolute));
 
             //Apply the brush to the page background.
             MCGrid.Background = ib;
@@ -397,7 +386,7 @@ namespace RoboforkApp
         private void GetPassplanTree(object sender, RoutedEventArgs e)
         {
 
-            MessageBoxResult rc = MessageBox.Show("Selected PassplanTree", "", MessageBoxButton.OKCancel);
+            MessageBox.Show("Selected PassplanTree", "", MessageBoxButton.OKCancel);
 
         }
         private void SetPassplanTree(object sender, RoutedEventArgs e)
@@ -407,7 +396,7 @@ namespace RoboforkApp
         private void GetNodeTree(object sender, RoutedEventArgs e)
         {
 
-            MessageBoxResult rc = MessageBox.Show("Selected NodeTree", "", MessageBoxButton.OKCancel);
+            MessageBox.Show("Selected NodeTree", "", MessageBoxButton.OKCancel);
 
         }
         private void SetNodeTree(object sender, RoutedEventArgs e)
@@ -416,7 +405,7 @@ namespace RoboforkApp
         }
         private void GetFK15Tree(object sender, RoutedEventArgs e)
         {
-            MessageBoxResult rc = MessageBox.Show("Selected FK15Tree", "", MessageBoxButton.OKCancel);
+            MessageBox.Show("Selected FK15Tree", "", MessageBoxButton.OKCancel);
         }
         private void SetFK15Tree(object sender, RoutedEventArgs e)
         {
@@ -425,7 +414,7 @@ namespace RoboforkApp
         private void GetVehicleAddTree(object sender, RoutedEventArgs e)
         {
 
-            MessageBoxResult rc = MessageBox.Show("Selected VehicleAddTree", "", MessageBoxButton.OKCancel);
+            MessageBox.Show("Selected VehicleAddTree", "", MessageBoxButton.OKCancel);
 
         }
         /// <summary>
@@ -453,18 +442,13 @@ namespace RoboforkApp
             TreeViewItem originalSource = e.OriginalSource as TreeViewItem;
             if (originalSource != null)
             {
-                ItemsControl parentTreeViewItem = cm.GetSelectedTreeViewItemParent(originalSource);
-                parentTreeItem = parentTreeViewItem as TreeViewItem;
+                parentTreeItem = cm.GetSelectedTreeViewItemParent(originalSource) as TreeViewItem;
             }
 
-
-            TreeViewItem tr = this.Vehicle;
-            
             if (parentTreeItem != null)
             {
-                ItemsControl tm = cm.GetSelectedTreeViewItemParent(parentTreeItem);
-                tr = tm as TreeViewItem;
-                strProjectItem = tr.Name.ToString();
+                TreeViewItem projectTreeItem = cm.GetSelectedTreeViewItemParent(parentTreeItem) as TreeViewItem;
+                strProjectItem = projectTreeItem.Name.ToString();
             }
 
             switch (strTag)
@@ -567,9 +551,7 @@ namespace RoboforkApp
             }
 
             TreeViewItem treeitem = (TreeViewItem)sender;
-            string strItem = treeitem.Name.ToString();
             string strTag = treeitem.Tag.ToString();
-            string strHeader = treeitem.Header.ToString();
 
             switch (strTag)
             {

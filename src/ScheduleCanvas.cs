@@ -67,7 +67,7 @@ namespace RoboforkApp
             // check coordinate
             if (lstNode.Count < 2 || vehicleIndex >= vehicleModel.VehicleModelList.Count)
             {
-                return;; 
+                return;
             }
 
             // A chain that is still running is stopped, so its completions no longer move _index,

@@ -40,8 +40,7 @@ namespace RoboforkApp.Services
         {
             // Runs a query with forkId as the hash key value and QueryOperator.Equal, rather than
             // scanning the whole table.
-            var scanResult = _dynamoService.DbContext.Query<Fork2PC>(forkId, QueryOperator.Equal);
-            return scanResult;
+            return _dynamoService.DbContext.Query<Fork2PC>(forkId, QueryOperator.Equal);
         }
 
         public void DeleteFork2PC(Fork2PC fork2PC)

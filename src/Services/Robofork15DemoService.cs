@@ -42,8 +42,7 @@ namespace RoboforkApp.Services
         {
             // Runs a query with forkId as the hash key value and QueryOperator.Equal, rather than
             // scanning the whole table.
-            var scanResult = _dynamoService.DbContext.Query<Robofork15Demo>(forkId, QueryOperator.Equal);
-            return scanResult;
+            return _dynamoService.DbContext.Query<Robofork15Demo>(forkId, QueryOperator.Equal);
         }
 
         public void DeleteRobofork15Demo(Robofork15Demo robofork15Demo)

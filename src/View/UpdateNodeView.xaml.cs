@@ -81,12 +81,10 @@ namespace RoboforkApp.View
         /// <returns>true: allow//false: not allow</returns>
         public bool checkFloat(string st) 
         {
-            var bflag = false;
             // Accepts digits with an optional dot and fraction, such as "12.5", "3." or ".5". It
             // rejects a sign, an exponent or spaces, so "-1", "1e3" and " 2" fail.
             Regex rx = new Regex(@"^[0-9]*(?:\.[0-9]*)?$");//Khong con dau tru
-            bflag = rx.IsMatch(st);
-            return bflag;
+            return rx.IsMatch(st);
         }
         private void ExecUpdateNode()
         {
