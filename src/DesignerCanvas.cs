@@ -939,10 +939,11 @@ namespace RoboforkApp
                         mouseState = MouseState.Draw;
 
                         {
-                            // Adding 17 to the control's top-left corner gives its centre, and
-                            // that centre overwrites both the ellipse centre and StartDrawPoint.
-                            StartDrawPoint = new Point(left + 17, top + 17);
-                            eg.Center = new Point(left + 17, top + 17);
+                            // Adding the centring offsets to the control's top-left corner gives
+                            // its centre, and that centre overwrites both the ellipse centre and
+                            // StartDrawPoint.
+                            StartDrawPoint = new Point(left + UCNODE_SETLEFT, top + UCNODE_SETTOP);
+                            eg.Center = new Point(left + UCNODE_SETLEFT, top + UCNODE_SETTOP);
                         }
 
                         //Remove and reSet Children Element
