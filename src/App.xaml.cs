@@ -3,7 +3,6 @@
  * App.xaml.
  */
 using System.Windows;
-using RoboforkApp.Services;
 
 namespace RoboforkApp
 {

@@ -8,7 +8,6 @@
  * untouched.
  */
 using RoboforkApp.DataModel;
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text.RegularExpressions;

@@ -1,6 +1,5 @@
 using RboforkApp.Class;
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

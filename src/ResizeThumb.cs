@@ -6,8 +6,6 @@
  * selected items, and the thumb's own alignment decides which edges move.
  */
 using System;
-using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;

@@ -9,16 +9,9 @@
  */
 using System;
 using System.Windows;
-using System.Runtime.InteropServices;
 using System.Windows.Media;
 using System.Windows.Controls;
-using System.Windows.Threading;
-using System.Net.NetworkInformation;
-using System.Collections.Generic;
-
-
 using System.Windows.Media.Imaging;
-using System.Security.Cryptography;
 
 
 namespace RoboforkApp

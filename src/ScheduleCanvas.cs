@@ -9,11 +9,9 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Controls;
 using RoboforkApp.DataModel;
 using System.Windows;
-using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 

@@ -2,7 +2,6 @@
  * An ItemsControl that wraps each item in a new ToolboxItem unless the item already is one, so
  * every entry gains the drag behaviour.
  */
-using System.Windows.Controls.Primitives;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@
  * inheritance, a vehicle is also a PointMap and a ListNodeInfo, so it carries point and node
  * fields itself. Every list field starts as an empty list on a new object.
  */
-using RoboforkApp.Entities;
 using System.Collections.Generic;
 
 namespace RoboforkApp.DataModel

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.DocumentModel;
 using RoboforkApp.AWS.DynamoDb;
 using RoboforkApp.Entities;
