@@ -914,19 +914,6 @@ namespace RoboforkApp
 
                     if (flagNode)
                     {
-                        #region ###
-                        if (gGrpNewLine.Children.Count > 0)
-                        {
-                            for (int j = 0; j < gGrpNewLine.Children.Count; j++)
-                            {
-                                LineGeometry lg = (LineGeometry)gGrpNewLine.Children[j];
-                                Point startPoint = lg.StartPoint;
-                                Point endPoint = lg.EndPoint;
-
-                            }
-                        }
-                        #endregion
-
                         eg = (EllipseGeometry)gGrpBlueNode.Children[i];
                         eg.Center = new Point(StartDrawPoint.X, StartDrawPoint.Y);
 
